@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ScreenIdentifier
+{
+    public partial class App : Application
+    {
+    }
+}
