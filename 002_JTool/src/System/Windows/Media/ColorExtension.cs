@@ -75,7 +75,7 @@ public static class ColorExtension
     /// </summary>
     /// <param name="color">Color string to convert.</param>
     /// <returns>The parsed <see cref="Color"/> value.</returns>
-    public static Color? FromString(string color)
+    public static Color? FromString(this string color)
     {
         Color _color;
         // Any result that is not a Color, including a null one, makes this method return null

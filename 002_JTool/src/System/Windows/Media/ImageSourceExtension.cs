@@ -28,8 +28,9 @@ namespace System.Windows.Media {
             if (s is BitmapImage bi && bi.UriSource?.AbsolutePath.EndsWith(".ico", StringComparison.OrdinalIgnoreCase) == true) {
                 using var stream = OpenStream(bi.UriSource);
                 if (stream == null) return false;
-                if (!stream.EnsureSeekable().IsIco()) return false;
-                var decoder = new IconBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                var seekable = stream.EnsureSeekable();
+                if (!seekable.IsIco()) return false;
+                var decoder = new IconBitmapDecoder(seekable, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 icon = PickFrame(decoder, size);
                 return icon != null;
             }
