@@ -125,6 +125,21 @@ public partial class MainWindow : Window
         }
     }
 
+    private void ColumnHeader_Click(object sender, RoutedEventArgs e)
+    {
+        // Only a column header with a property name in its Tag sorts; other clicks bubble past.
+        if (e.OriginalSource is not GridViewColumnHeader { Tag: string property })
+            return;
+
+        // The same header again turns the order round; another header starts ascending.
+        var direction = FilteredView.SortDescriptions is [{ Direction: ListSortDirection.Ascending } sort] && sort.PropertyName == property
+            ? ListSortDirection.Descending
+            : ListSortDirection.Ascending;
+
+        FilteredView.SortDescriptions.Clear();
+        FilteredView.SortDescriptions.Add(new SortDescription(property, direction));
+    }
+
     private void Refresh_Click(object sender, RoutedEventArgs e)
     {
         UpdateProgramList();
