@@ -1,4 +1,8 @@
+using System.Runtime.InteropServices;
+using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using static JTool.Internal.Win32.NativeMethods;
 
 using IO = System.IO;
 
@@ -35,8 +39,28 @@ namespace JTool.Controls {
         /// an empty string, otherwise it is wrapped in square brackets.
         /// </summary>
         public DriveItem(IO.DriveInfo info): this(info.Name[..2], string.IsNullOrEmpty(info.VolumeLabel) ? string.Empty :  $"[{info.VolumeLabel}]", info.Name, GetIconByDriveType(info.DriveType)) { }
+        /// <summary>
+        /// The system's small stock icon for the drive type; the fixed drive's for any other type.
+        /// </summary>
         private static ImageSource GetIconByDriveType(IO.DriveType type) {
-            return null!;
+            uint id = type switch {
+                IO.DriveType.Removable => SIID_DRIVEREMOVE,
+                IO.DriveType.CDRom => SIID_DRIVECD,
+                IO.DriveType.Network => SIID_DRIVENET,
+                IO.DriveType.Ram => SIID_DRIVERAM,
+                _ => SIID_DRIVEFIXED,
+            };
+            var info = new StockIconInfo { Size = (uint)Marshal.SizeOf<StockIconInfo>() };
+            if (SHGetStockIconInfo(id, SHGSI_ICON | SHGSI_SMALLICON, ref info) != 0 || info.Icon == 0)
+                return null!;
+            try {
+                var bitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(info.Icon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                // Frozen, the bitmap keeps its pixels once the icon handle is destroyed.
+                bitmap.Freeze();
+                return bitmap;
+            } finally {
+                DestroyIcon(info.Icon);
+            }
         }
     }
 }

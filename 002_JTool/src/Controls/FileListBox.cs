@@ -123,6 +123,11 @@ namespace JTool.Controls
          InitializeComponent();
       }
 
+      private void FileListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+      {
+         Filename = (string)SelectedItem;
+      }
+
       /// <summary>
       /// refresh all content
       /// </summary>

@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace JToolExample;
+
+public partial class App : Application
+{
+}
