@@ -82,7 +82,7 @@ namespace JTool.Media {
             // brightness is the red channel of the grayscale, 0 to 255. Above 192 the dark gloss
             // is used and above 128 the dark text. At 150 that gives bright gloss with dark text.
             var brightness = _primaryColor.Grayscale(AlphaCalculationMethod.UseSource).R;
-            var (h, s, l, a) = _primaryColor.ToHsl();
+            var (a, h, s, l) = _primaryColor.ToHsl();
             PrimaryGlossyColor = brightness > BG_GRAY ? DarkGlossyColor : BrightGlossyColor;
             // The background passes 1.0 as the fourth argument when the source component is at
             // least 0.97, and 0.97 otherwise. For example, 0.98 gives 1.0 and 0.5 gives 0.97.
@@ -95,7 +95,7 @@ namespace JTool.Media {
         }
         void ChangeSecondaryColor() {
             var brightness = _secondaryColor.Grayscale(AlphaCalculationMethod.UseSource).R;
-            var (h, s, l, a) = _secondaryColor.ToHsl();
+            var (a, h, s, l) = _secondaryColor.ToHsl();
             SecondaryGlossyColor = brightness > BG_GRAY ? DarkGlossyColor : BrightGlossyColor;
             SecondaryBackgroundColor = ColorExtension.FromHsl(h, s, l, a >= BG_GATE ? 1.0 : BG_GATE);
             SecondaryBrightColor = ColorExtension.FromHsl(h, s, l, BRIGHT);
@@ -108,7 +108,7 @@ namespace JTool.Media {
             // then uses that colour's own alpha.
             MixedColor = _primaryColor.Average(_secondaryColor, AlphaCalculationMethod.Calculated);
             var brightness = MixedColor.Grayscale(AlphaCalculationMethod.UseSource).R;
-            var (h, s, l, a) = MixedColor.ToHsl();
+            var (a, h, s, l) = MixedColor.ToHsl();
             MixedGlossyColor = brightness > BG_GRAY ? DarkGlossyColor : BrightGlossyColor;
             MixedBackgroundColor = ColorExtension.FromHsl(h, s, l, a >= BG_GATE ? 1.0 : BG_GATE);
             MixedBrightColor = ColorExtension.FromHsl(h, s, l, BRIGHT);
