@@ -146,9 +146,11 @@ namespace JTool.Controls
          // swallowed and leaves the files added so far.
          try
          {
+            // The "\" is appended so that a bare drive like "C:" lists the drive root rather than
+            // that drive's current directory.
             if (string.IsNullOrEmpty(Pattern))
             {
-               foreach (string file in Directory.GetFiles(Path))
+               foreach (string file in Directory.GetFiles(Path + "\\"))
                {
                   Files.Add(System.IO.Path.GetFileName(file));
                }
@@ -159,7 +161,7 @@ namespace JTool.Controls
                // so stray commas or spaces add nothing.
                string[] pattern = Pattern.Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
 
-               foreach (string file in Directory.GetFiles(Path))
+               foreach (string file in Directory.GetFiles(Path + "\\"))
                {
                   // A file is kept when its name alone, not its full path, matches any one of the
                   // patterns with the simple * and ? wildcards.
