@@ -110,8 +110,8 @@ public partial class ColorPicker : UserControl
     public static List<Color> QuickColors => QUICK_COLORS;
     public static Brush TransparentBackground => TRANS_BG;
     /// <summary>
-    /// While this is true, OnHsvChanged ignores changes, so the H/S/V values written from a new
-    /// Color don't feed back into Color.
+    /// While this is true, OnAlphaChanged, OnRgbChanged and OnHsvChanged ignore changes, so the
+    /// channel and H/S/V values written from a new Color don't feed back into Color.
     /// </summary>
     public bool IsUpdatingColor { get; private set; }
 
@@ -123,9 +123,9 @@ public partial class ColorPicker : UserControl
         }
         try
         {
-            // Alpha and RGB changes made here call back into Color. They rebuild the same ARGB
-            // value, so Color doesn't change again and the chain stops. The inequality checks skip
-            // writes that would change nothing.
+            // Alpha and RGB changes made here are ignored by their handlers, so Color isn't rebuilt
+            // from half-written channels. The inequality checks skip writes that would change
+            // nothing.
             p.IsUpdatingColor = true;
             if (p.Alpha != color.A)
             {
@@ -143,14 +143,14 @@ public partial class ColorPicker : UserControl
             {
                 p.Blue = color.B;
             }
-            // Hue, saturation and value are taken from the color and not from the sliders.
-            // Otherwise a gray, whose hue is undefined, would reset the hue.
+            // Hue, saturation and value are taken from the color. A gray has no hue, and black
+            // has no saturation either, so those keep the sliders' values instead of resetting.
             var (_, h, s, v) = color.ToHsv();
-            if (p.Hue != h)
+            if (s != 0 && p.Hue != h)
             {
                 p.Hue = h;
             }
-            if (p.Saturation != s)
+            if (v != 0 && p.Saturation != s)
             {
                 p.Saturation = s;
             }
@@ -172,7 +172,7 @@ public partial class ColorPicker : UserControl
     }
     private static void OnAlphaChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is not ColorPicker p || e.NewValue is not byte alpha)
+        if (d is not ColorPicker p || p.IsUpdatingColor || e.NewValue is not byte alpha)
         {
             return;
         }
@@ -185,7 +185,7 @@ public partial class ColorPicker : UserControl
     }
     private static void OnRgbChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is not ColorPicker p)
+        if (d is not ColorPicker p || p.IsUpdatingColor)
         {
             return;
         }
@@ -311,7 +311,7 @@ public partial class ColorPicker : UserControl
         var (_, h, s, _) = color.ToHsv();
         // The wheel only carries hue and saturation, so the current Value and Alpha are kept. A
         // Value of 0 is raised to 1, because otherwise every wheel pick would stay black.
-        Color = ColorExtension.FromHsv(h, s, Value == 0 ? 1 : Value, Alpha);
+        Color = ColorExtension.FromArgb(Alpha, ColorExtension.FromHsv(h, s, Value == 0 ? 1 : Value));
     }
 
     private static Color GetPixel(WriteableBitmap bmp, int x, int y)

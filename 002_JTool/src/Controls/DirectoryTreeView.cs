@@ -42,8 +42,11 @@ public partial class DirectoryTreeView : TreeView
     {
         InitializeComponent();
         // The root is taken from the initial Path, which defaults to the current directory.
-        SetDrive(Path);
-        // The deeper path is expanded only once the control has loaded.
+        // Selecting the root sets Path to the bare drive, so the initial path is put back.
+        var path = Path;
+        SetDrive(path);
+        Path = path;
+        // The deeper path is expanded again once the control has loaded.
         Loaded += (s, e) => EnsureExpanded(Path);
     }
 

@@ -34,6 +34,12 @@ namespace JTool.Controls {
             DependencyProperty.Register(nameof(MaxCellHeight), typeof(double), T,
                 new FrameworkPropertyMetadata(double.PositiveInfinity, FrameworkPropertyMetadataOptions.AffectsMeasure));
 
+        /// <summary>
+        /// The children's unconstrained desired sizes from Measure's first pass, which the second
+        /// pass overwrites in DesiredSize.
+        /// </summary>
+        private Size[] naturalSizes = Array.Empty<Size>();
+
         public int Rows {
             get { return (int)GetValue(RowsProperty); }
             set { SetValue(RowsProperty, value); }
@@ -83,10 +89,12 @@ namespace JTool.Controls {
             }
             double[] columnWidths = new double[columns];
             double[] rowHeights = new double[rows];
+            naturalSizes = new Size[Math.Min(childrenCount, cellCount)];
             for (int i = 0; i < Math.Min(childrenCount, cellCount); i++) {
                 UIElement child = InternalChildren[i];
                 int r = i / columns;
                 int c = i % columns;
+                naturalSizes[i] = child.DesiredSize;
                 columnWidths[c] = Math.Max(columnWidths[c], child.DesiredSize.Width);
                 rowHeights[r] = Math.Max(rowHeights[r], child.DesiredSize.Height);
             }
@@ -126,14 +134,13 @@ namespace JTool.Controls {
             int cellCount = rows * columns;
             double[] columnWidths = new double[columns];
             double[] rowHeights = new double[rows];
-            // Arrange recomputes the track sizes from the same desired sizes and limits, so it
-            // matches what Measure produced for the same space.
+            // Arrange recomputes the track sizes from the natural sizes that Measure's first pass
+            // kept and the same limits, so it matches what Measure produced for the same space.
             for (int i = 0; i < Math.Min(childrenCount, cellCount); i++) {
-                UIElement child = InternalChildren[i];
                 int r = i / columns;
                 int c = i % columns;
-                columnWidths[c] = Math.Max(columnWidths[c], child.DesiredSize.Width);
-                rowHeights[r] = Math.Max(rowHeights[r], child.DesiredSize.Height);
+                columnWidths[c] = Math.Max(columnWidths[c], naturalSizes[i].Width);
+                rowHeights[r] = Math.Max(rowHeights[r], naturalSizes[i].Height);
             }
             for (int c = 0; c < columns; c++) {
                 columnWidths[c] = Math.Clamp(columnWidths[c], MinCellWidth, MaxCellWidth);

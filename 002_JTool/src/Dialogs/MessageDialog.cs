@@ -37,11 +37,14 @@ namespace JTool.Dialogs
             MessageBoxButton button = MessageBoxButton.OK, MessageBoxResult? result = null)
         {
             // Ownerの指定がない、もしくは非表示になっている場合はメインウィンドウを指定する
+            // A main window that is hidden too, or not shown yet, can't own the dialog, so then
+            // none is used.
             if (owner == null || !owner.IsVisible)
-                owner = null;
+                owner = Application.Current.MainWindow is { IsVisible: true } main ? main : null;
 
-            // The owner is null here when none was given or it was hidden. The constructor then
-            // takes the title from the main window and centres the dialog on the screen.
+            // The owner is null here only when neither the given owner nor the main window is
+            // visible. The constructor then takes the title from the main window and centres the
+            // dialog on the screen.
             var dialog = new MessageDialog(text, title, owner, icon, button, result);
             // The sound plays before ShowDialog because ShowDialog blocks until the dialog closes.
             PlaySound(icon);

@@ -60,6 +60,22 @@ namespace JTool.Markups {
             // is set again.
             prop.RemoveValueChanged(f, ContextMenuChanged);
             prop.AddValueChanged(f, ContextMenuChanged);
+            // The descriptor holds the element strongly, so the subscription ends when the element
+            // leaves the visual tree and starts again when it is loaded back.
+            f.Unloaded -= Element_Unloaded;
+            f.Unloaded += Element_Unloaded;
+        }
+        static void Element_Unloaded(object sender, RoutedEventArgs e) {
+            if (sender is not FrameworkElement f) return;
+            DependencyPropertyDescriptor.FromProperty(FrameworkElement.ContextMenuProperty, typeof(FrameworkElement))?.RemoveValueChanged(f, ContextMenuChanged);
+            f.Loaded -= Element_Loaded;
+            f.Loaded += Element_Loaded;
+        }
+        static void Element_Loaded(object sender, RoutedEventArgs e) {
+            if (sender is not FrameworkElement f) return;
+            f.Loaded -= Element_Loaded;
+            AttachContextMenuListener(f);
+            UpdateIndicator(f);
         }
         static void ContextMenuChanged(object? sender, EventArgs e) {
             if (sender is FrameworkElement f) UpdateIndicator(f);

@@ -73,8 +73,13 @@ namespace JTool.Media {
 
         public Coloration() : this(Colors.Gray, Colors.Black) { }
         public Coloration(Color primary, Color secondary) {
-            PrimaryColor = primary;
-            SecondaryColor = secondary;
+            // The fields are set and every set is built here, because the setters skip a colour
+            // equal to the field's initial one, such as the default gray and black.
+            _primaryColor = primary;
+            _secondaryColor = secondary;
+            ChangePrimaryColor();
+            ChangeSecondaryColor();
+            ChangeMixedColor();
         }
         //## Non-Public Method ##
 

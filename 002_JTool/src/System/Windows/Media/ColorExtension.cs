@@ -46,6 +46,12 @@ public static class ColorExtension
     /// </summary>
     private const double DIFF_GAPE = 0.00001;
 
+    /// <summary>
+    /// The largest CIE76 Delta E between two sRGB colors as <see cref="ToCieLab"/> gives it, pure
+    /// blue against pure green (#00FF00) at about 258.693; it maps Delta E onto [0, 1].
+    /// </summary>
+    private const double DELTA_E76_MAX = 258.6931;
+
     #endregion
 
 
@@ -933,10 +939,11 @@ public static class ColorExtension
         // Both colors go through the same conversion, so alpha plays no part in this distance.
         var (l_star1, a_star1, b_star1) = c.ToCieLab();
         var (l_star2, a_star2, b_star2) = target.ToCieLab();
-        // 计算Δa*，Δb*和ΔL
+        // 计算Δa*，Δb*和ΔL; the distance is divided by the largest one to normalize it.
         return Sqrt(Pow(l_star1 - l_star2, 2) +
                     Pow(a_star1 - a_star2, 2) +
-                    Pow(b_star1 - b_star2, 2));
+                    Pow(b_star1 - b_star2, 2))
+                    / DELTA_E76_MAX;
     }
 
     /// <summary>
