@@ -99,9 +99,9 @@ namespace JTool.Controls
                 // The centre gets what the ends leave, never below zero. For example, with 300
                 // available, 50 on the left and 70 on the right, the centre is measured with 180.
                 // An infinite width stays infinite.
-                double leftMax = Math.Max(0, availableSize.Width - leftWidth - rightWidth);
+                double centerMax = Math.Max(0, availableSize.Width - leftWidth - rightWidth);
                 var item = InternalChildren[CenterIndex];
-                item!.Measure(new Size(leftMax, availableSize.Height));
+                item!.Measure(new Size(centerMax, availableSize.Height));
 
                 // The width is capped at the available width, and the height is the tallest child.
                 return new Size(Math.Min(availableSize.Width, leftWidth + item.DesiredSize.Width + rightWidth), GetMaxHeight());
@@ -129,9 +129,9 @@ namespace JTool.Controls
                 }
 
                 // This is the same leftover rule as the horizontal case, applied to height.
-                double topMax = Math.Max(0, availableSize.Height - leftWidth - rightWidth);
+                double centerMax = Math.Max(0, availableSize.Height - leftWidth - rightWidth);
                 var item = InternalChildren[CenterIndex];
-                item!.Measure(new Size(availableSize.Width, topMax));
+                item!.Measure(new Size(availableSize.Width, centerMax));
 
                 return new Size(GetMaxWidth(), Math.Min(availableSize.Height, leftWidth + item.DesiredSize.Height + rightWidth));
             }
@@ -196,8 +196,8 @@ namespace JTool.Controls
 
                     // The centre fills the gap between the two groups. If the groups overlap, it
                     // gets zero width.
-                    double leftWidth = Math.Max(0, rightWidth - width);
-                    InternalChildren[CenterIndex]!.Arrange(new Rect(width, 0, leftWidth, finalSize.Height));
+                    double centerWidth = Math.Max(0, rightWidth - width);
+                    InternalChildren[CenterIndex]!.Arrange(new Rect(width, 0, centerWidth, finalSize.Height));
                 }
             }
             else {
@@ -242,8 +242,8 @@ namespace JTool.Controls
                         }
                     }
 
-                    double leftWidth = Math.Max(0, rightWidth - width);
-                    InternalChildren[CenterIndex]!.Arrange(new Rect(0, width, finalSize.Width, leftWidth));
+                    double centerWidth = Math.Max(0, rightWidth - width);
+                    InternalChildren[CenterIndex]!.Arrange(new Rect(0, width, finalSize.Width, centerWidth));
                 }
             }
             // The full final size is always reported, even when the children use less.

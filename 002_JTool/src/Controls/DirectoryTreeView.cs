@@ -126,7 +126,7 @@ public partial class DirectoryTreeView : TreeView
             {
                 return false;
             }
-            item = ExpandeAndFindChildItem(item, dirs[i]);
+            item = ExpandAndFindChildItem(item, dirs[i]);
         }
         // The whole path must match the Tag, ignoring case. A path with a trailing separator or
         // ".." segments therefore returns false and selects nothing.
@@ -142,7 +142,7 @@ public partial class DirectoryTreeView : TreeView
     /// Setting IsExpanded raises Item_Expanded, which fills item.Items synchronously, so the loop
     /// below sees the fresh children. Already expanded items keep their current children.
     /// </summary>
-    private static TreeViewItem? ExpandeAndFindChildItem(TreeViewItem item, string name)
+    private static TreeViewItem? ExpandAndFindChildItem(TreeViewItem item, string name)
     {
         if (!item.IsExpanded)
         {

@@ -68,7 +68,7 @@ namespace JTool.Controls
       /// <summary>
       /// Gets or sets selected file
       /// </summary>
-      public new string Filename
+      public string Filename
       {
          get => (string)GetValue(FilenameProperty);
          // Only this control sets the selected file name; bindings can read it but not write it.

@@ -155,7 +155,7 @@ namespace JTool.Dialogs
             case MessageBoxButton.YesNoCancel:
                 AllowCancel = true;
                 if (result != null) {
-                    switch ((MessageBoxResult)result) {
+                    switch (result) {
                     case MessageBoxResult.Cancel:
                         cancel.Focus();
                         break;

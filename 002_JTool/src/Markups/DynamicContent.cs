@@ -8,10 +8,7 @@ namespace JTool.Markups {
     /// looks like "On:IconOn;Off:IconOff".
     /// </summary>
     public static class DynamicContent {
-        /// <summary>
-        /// Registered under the name "State". SetState and GetState are the accessors.
-        /// </summary>
-        public static readonly DependencyProperty InputProperty = DependencyProperty.RegisterAttached(
+        public static readonly DependencyProperty StateProperty = DependencyProperty.RegisterAttached(
             "State",
             typeof(object),
             typeof(DynamicContent),
@@ -30,8 +27,8 @@ namespace JTool.Markups {
             new PropertyMetadata(OnAnyChanged)
         );
 
-        public static void SetState(ContentControl c, object? value) => c.SetValue(InputProperty, value);
-        public static object? GetState(ContentControl c) => c.GetValue(InputProperty);
+        public static void SetState(ContentControl c, object? value) => c.SetValue(StateProperty, value);
+        public static object? GetState(ContentControl c) => c.GetValue(StateProperty);
 
         public static void SetContent(ContentControl c, string? value) => c.SetValue(ContentProperty, value);
         public static string? GetContent(ContentControl c) => (string?)c.GetValue(ContentProperty);

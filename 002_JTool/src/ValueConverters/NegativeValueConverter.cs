@@ -28,8 +28,7 @@ namespace JTool.ValueConverters {
                 decimal x => -x,
                 bool x => !x,
                 byte or ushort or uint or ulong =>
-                    throw new InvalidOperationException($"{nameof(NegativeValueConverter)} does not support unsigned type '{value.GetType().Name}'.")
-                ,
+                    throw new InvalidOperationException($"{nameof(NegativeValueConverter)} does not support unsigned type '{value.GetType().Name}'."),
                 _ => Binding.DoNothing,
             };
         }

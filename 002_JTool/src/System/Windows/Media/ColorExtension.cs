@@ -44,7 +44,7 @@ public static class ColorExtension
     /// Represents the minimum allowable distance for hsl, which must not be zero(甚小).
     /// <br/>hsl的最小允许距离，不能为0(甚小)。
     /// </summary>
-    private const double DIFF_GAPE = 0.00001;
+    private const double DIFF_GAP = 0.00001;
 
     /// <summary>
     /// The largest CIE76 Delta E between two sRGB colors as <see cref="ToCieLab"/> gives it, pure
@@ -83,15 +83,11 @@ public static class ColorExtension
     /// <returns>The parsed <see cref="Color"/> value.</returns>
     public static Color? FromString(this string color)
     {
-        Color _color;
         // Any result that is not a Color, including a null one, makes this method return null
         // instead of a value.
-        object c = ColorConverter.ConvertFromString(color);
-        if (c is Color _Color)
-            _color = _Color;
-        else
-            return null;
-        return _color;
+        if (ColorConverter.ConvertFromString(color) is Color c)
+            return c;
+        return null;
     }
 
     /// <summary>
@@ -110,7 +106,6 @@ public static class ColorExtension
         // Assign writes through the ref receiver, so the caller's variable takes all four
         // channels, alpha included.
         c.Assign((Color)_c);
-        return;
     }
 
     /// <summary>
@@ -439,9 +434,9 @@ public static class ColorExtension
         // Y is left as it is because the white point's Y is 1.
         z /= 1.08883;
         // Step 4: Apply the CIELAB formula
-        double l_star = 116 * bf(y) - 16,
-               a_star = 500 * (bf(x) - bf(y)),
-               b_star = 200 * (bf(y) - bf(z));
+        double l_star = 116 * CieLabF(y) - 16,
+               a_star = 500 * (CieLabF(x) - CieLabF(y)),
+               b_star = 200 * (CieLabF(y) - CieLabF(z));
         // For sRGB white the result is close to (100, 0, 0).
         return (l_star, a_star, b_star);
     }
@@ -531,7 +526,7 @@ public static class ColorExtension
             hue;
         // For grays diff is near 0; returning early avoids dividing by diff and returns hue 0 and
         // saturation 0.
-        if (Math.Abs(diff) < DIFF_GAPE) return (a, 0, 0, light);
+        if (Math.Abs(diff) < DIFF_GAP) return (a, 0, 0, light);
         // The divisor depends on which half of the lightness range the color is in; for (255, 0,
         // 0), light = 0.5 and saturation = 1.
         saturation = diff / (light <= 0.5 ? max + min : 2 - max - min);
@@ -717,12 +712,12 @@ public static class ColorExtension
     /// Changes the hue of the HSL representation of this color.
     /// <br/>改变此颜色的 HSL 表示形式的色调。
     /// </summary>
-    public static Color ChangeHue(this Color c, double lightness)
+    public static Color ChangeHue(this Color c, double hue)
     {
         // Only the hue changes; saturation, lightness and alpha come from this color, and the new
         // hue is clamped to [0, 360].
         var (a, _, s, l) = c.ToHsl();
-        return FromHsl(Math.Clamp(lightness, 0, 360), s, l, a);
+        return FromHsl(Math.Clamp(hue, 0, 360), s, l, a);
     }
 
     /// <summary>
@@ -881,7 +876,7 @@ public static class ColorExtension
     /// Above the threshold this is the cube root; below it a straight line keeps the CIELAB curve
     /// continuous near zero.
     /// </summary>
-    internal static double bf(double val) => val > 0.008856 ? Math.Pow(val, 1.0 / 3.0) : 7.787 * val + (4.0 / 29);
+    internal static double CieLabF(double val) => val > 0.008856 ? Math.Pow(val, 1.0 / 3.0) : 7.787 * val + (4.0 / 29);
 
     #endregion
 
@@ -1286,7 +1281,7 @@ public static class ColorExtension
     /// </summary>
     private static byte ChannelMultiply(byte b, double r, ref ArgbFlag flag, ArgbFlag channel)
     {
-        double result = (double)b * r;
+        double result = b * r;
         if (result > OPAQUE)
         {
             result = OPAQUE;
