@@ -11,11 +11,11 @@ namespace ScreenIdentifier.DataClasses
     /// </summary>
     public class ExtendScreen
     {
-        private readonly Screen S;
+        private readonly Screen SCREEN;
 
         public ExtendScreen(Screen screen, int sequence, Color color)
         {
-            S = screen;
+            SCREEN = screen;
             Background = new SolidColorBrush(color);
             Sequence = sequence;
         }
@@ -24,16 +24,16 @@ namespace ScreenIdentifier.DataClasses
         /// <summary>
         /// Shown without the leading \\.\ part of the device path.
         /// </summary>
-        public string DeviceName => S.DeviceName.TrimStart(@"\\.\");
+        public string DeviceName => SCREEN.DeviceName.TrimStart(@"\\.\");
         public bool IsSelected { get; set; }
 
         public int Sequence { get; }
 
-        public int BitsPerPixel => S.BitsPerPixel;
-        public Rect Bounds => S.Bounds;
-        public int Dpi => S.Dpi;
-        public bool IsPrimary => S.IsPrimary;
-        public double Scale => S.Scale;
-        public Rect WorkingArea => S.WorkingArea;
+        public int BitsPerPixel => SCREEN.BitsPerPixel;
+        public Rect Bounds => SCREEN.Bounds;
+        public int Dpi => SCREEN.Dpi;
+        public bool IsPrimary => SCREEN.IsPrimary;
+        public double Scale => SCREEN.Scale;
+        public Rect WorkingArea => SCREEN.WorkingArea;
     }
 }

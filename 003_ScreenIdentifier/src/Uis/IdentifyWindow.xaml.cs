@@ -33,7 +33,7 @@ namespace ScreenIdentifier.Uis
             this.name.Content = name;
             this.number.Content = number;
 
-            this.TIMER.Tick += (s, e) =>
+            TIMER.Tick += (s, e) =>
             {
                 // Stopping first ensures Close runs only once from the timer.
                 TIMER.Stop();
