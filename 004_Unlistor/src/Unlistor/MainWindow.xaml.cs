@@ -21,13 +21,13 @@ public partial class MainWindow : Window
     /// <summary>
     /// Changing this only re-runs the view filter; the program list is not re-read.
     /// </summary>
-    public static readonly DependencyProperty IsDisplaySystemComponentsProperty = DependencyProperty.Register(nameof(IsDisplaySystemComponents), typeof(bool), typeof(MainWindow), new PropertyMetadata(false, OnIsDisplayInoperableProcessesChanged));
+    public static readonly DependencyProperty IsDisplaySystemComponentsProperty = DependencyProperty.Register(nameof(IsDisplaySystemComponents), typeof(bool), typeof(MainWindow), new PropertyMetadata(false, OnIsDisplaySystemComponentsChanged));
     
 
     public static readonly DependencyProperty ProgramsProperty                         = DependencyProperty.Register(nameof(Programs), typeof(ProgramInstallationModel[]), typeof(MainWindow), new PropertyMetadata(Array.Empty<ProgramInstallationModel>()));
     
 
-    private static void OnIsDisplayInoperableProcessesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    private static void OnIsDisplaySystemComponentsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is not MainWindow win) return;
 
@@ -64,8 +64,8 @@ public partial class MainWindow : Window
         // that column.
         ContentRendered += (s, e) =>
         {
-            if (list.GetColumnHeader(1) is { } columnName)
-                columnName.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent, columnName));
+            if (list.GetColumnHeader(1) is { } header)
+                header.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent, header));
         };
     }
 
@@ -105,7 +105,7 @@ public partial class MainWindow : Window
 
     private void Key_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
-        if (sender is not Label { Tag: string s } l || string.IsNullOrWhiteSpace(s))
+        if (sender is not Label { Tag: string s } || string.IsNullOrWhiteSpace(s))
             return;
 
         OpenRegedit(s);

@@ -51,8 +51,8 @@ static class NativeMethods
     {
         IntPtr[] largeIconHandles = new IntPtr[1];
 
-        uint reval = ExtractIconEx(file, 0, largeIconHandles, null, 1);
-        if (reval <= 0 || largeIconHandles[0] == 0)
+        uint count = ExtractIconEx(file, 0, largeIconHandles, null, 1);
+        if (count <= 0 || largeIconHandles[0] == 0)
             return null;
 
         try
