@@ -45,17 +45,14 @@ namespace JTool.Media.Players {
         }
         protected override int GetLength() {
             try {
-                var t = WMP.NaturalDuration;
-                var p = t.TimeSpan;
                 // NaturalDuration has no TimeSpan until media is open, so reading it throws and -1
                 // means unknown.
-                return (int)p.TotalMilliseconds;
+                return (int)WMP.NaturalDuration.TimeSpan.TotalMilliseconds;
             } catch { return -1; }
         }
         protected override int GetPosition() {
             try {
-                var p = WMP.Position;
-                return (int)p.TotalMilliseconds;
+                return (int)WMP.Position.TotalMilliseconds;
             } catch { return -1; }
         }
         protected override bool InternalClose() {
